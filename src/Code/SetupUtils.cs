@@ -1,0 +1,26 @@
+using System.Globalization;
+
+namespace Scada.Setup.Code
+{
+    /// <summary>
+    /// Utilities shared by the setup pages.
+    /// </summary>
+    public static class SetupUtils
+    {
+        static SetupUtils()
+        {
+            UseRussian = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "ru";
+        }
+
+        public static bool UseRussian { get; set; }
+
+        /// <summary>
+        /// Trims the folder and ends it with a backslash; an empty folder stays empty.
+        /// </summary>
+        public static string NormalDir(string dir)
+        {
+            dir = dir.Trim();
+            return dir == "" || dir.EndsWith("\\") ? dir : dir + "\\";
+        }
+    }
+}
