@@ -7,12 +7,7 @@ namespace Scada.Setup.Code
     /// </summary>
     public static class SetupUtils
     {
-        static SetupUtils()
-        {
-            UseRussian = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "ru";
-        }
-
-        public static bool UseRussian { get; set; }
+        public static bool UseRussian { get; set; } = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "ru";
 
         /// <summary>
         /// Trims the folder and ends it with a backslash; an empty folder stays empty.

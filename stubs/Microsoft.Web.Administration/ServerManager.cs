@@ -27,7 +27,7 @@ namespace Microsoft.Web.Administration
         public ManagedPipelineMode ManagedPipelineMode { get; set; }
     }
 
-    public class ServerManager : IDisposable
+    public class ServerManager
     {
         private XElement appHost;
 
@@ -79,10 +79,6 @@ namespace Microsoft.Web.Administration
 
                 return appHost;
             }
-        }
-
-        public void Dispose()
-        {
         }
     }
 }

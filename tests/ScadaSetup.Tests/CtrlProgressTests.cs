@@ -1,6 +1,5 @@
 using Scada.Setup.Code;
 using Scada.Setup.Controls;
-using System;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
