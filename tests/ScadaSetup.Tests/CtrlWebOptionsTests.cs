@@ -39,6 +39,7 @@ namespace Scada.Setup.Tests
                 "</sites></system.applicationHost></configuration>");
         }
 
+        private TextBox VirtualDir => host.Find<TextBox>("txtVirtualDir");
         private ComboBox Sites => host.Find<ComboBox>("cbSite");
         private ComboBox Pools => host.Find<ComboBox>("cbPool");
 
@@ -55,7 +56,7 @@ namespace Scada.Setup.Tests
             Assert.Equal(new[] { "<Auto select>", "DefaultAppPool", "Classic", "Net2" }, Texts(Pools));
             Assert.Equal("Default Web Site", Sites.Text);
             Assert.Equal(0, Pools.SelectedIndex);
-            Assert.Equal("Scada", host.Find<TextBox>("txtVirtualDir").Text);
+            Assert.Equal("Scada", VirtualDir.Text);
             Assert.True(host.Page.ParamsAreCorrect);
         }
 
@@ -102,10 +103,10 @@ namespace Scada.Setup.Tests
             int changes = 0;
             host.Page.OptionsChanged += (sender, e) => changes++;
 
-            host.Find<TextBox>("txtVirtualDir").Text = " ";
+            VirtualDir.Text = " ";
             Assert.False(host.Page.ParamsAreCorrect);
             Assert.True(host.Find<PictureBox>("pbVirtualDirError").Visible);
-            host.Find<TextBox>("txtVirtualDir").Text = "Web";
+            VirtualDir.Text = "Web";
             Assert.False(host.Find<PictureBox>("pbVirtualDirError").Visible);
 
             Pools.SelectedIndex = -1;
@@ -133,7 +134,7 @@ namespace Scada.Setup.Tests
                     regKey.SetValue("WebSiteName", "Zeta");
                 }
                 host.Page.ReadFromRegisrty();
-                Assert.Equal("Web", host.Find<TextBox>("txtVirtualDir").Text);
+                Assert.Equal("Web", VirtualDir.Text);
                 Assert.Equal("Zeta", Sites.Text);
             }
             finally
@@ -142,7 +143,7 @@ namespace Scada.Setup.Tests
             }
 
             host.Page.ReadFromRegisrty();
-            Assert.Equal("Scada", host.Find<TextBox>("txtVirtualDir").Text);
+            Assert.Equal("Scada", VirtualDir.Text);
             Assert.Equal("Default Web Site", Sites.Text);
         }
 
@@ -150,7 +151,7 @@ namespace Scada.Setup.Tests
         public void WebOptionsAreHandedOn()
         {
             host.Page.LoadIisConfig(true);
-            host.Find<TextBox>("txtVirtualDir").Text = " Web ";
+            VirtualDir.Text = " Web ";
             Sites.SelectedItem = "Zeta";
             var webOptions = new InstallOptions.WebOptions();
             host.Page.FillWebOptions(webOptions);
